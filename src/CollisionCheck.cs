@@ -135,7 +135,7 @@ public class CollisionCheck : MonoBehaviour
             // Each collider is handled once until ResetColliders clears the list.
             if (usedCollisions.IndexOf(col) != -1)
             {
-                break;
+                continue;
             }
             usedCollisions.Add(col);
             BreakForce force = col.gameObject.GetComponent<BreakForce>();

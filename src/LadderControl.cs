@@ -1,0 +1,58 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Climbs the runner up the ladder's middle until a LadderExit or a tap lets it off (ExitLadder),
+/// at the latest at the ladder's top.
+/// </summary>
+public class LadderControl : MonoBehaviour, IStopControl
+{
+    private Controller control;
+    private LadderPlatform ladder;
+
+    private void Awake()
+    {
+        control = GetComponent<Controller>();
+    }
+
+    public void StartLadder(LadderPlatform ladder)
+    {
+        if (!control.GetInteractionState() || ladder == control.GetLastPlatform())
+            return;
+        this.ladder = ladder;
+        control.SetLastPlatform(ladder);
+        control.UpdateState(PlayerState.OnLadder);
+        control.SetAnimBool("OnLadder", true);
+        control.ResetVelocity();
+        StartCoroutine(Climb());
+    }
+
+    private IEnumerator Climb()
+    {
+        transform.position = new Vector3(ladder.transform.position.x, transform.position.y, 0f);
+        float top = ladder.GetComponent<Collider>().bounds.max.y;
+        while (transform.position.y < top)
+        {
+            transform.position += Vector3.up * (ladder.climbSpeed * Time.deltaTime);
+            yield return null;
+        }
+        ExitLadder();
+    }
+
+    public void ExitLadder()
+    {
+        StopAllCoroutines();
+        control.SetAnimBool("OnLadder", false);
+        control.ResetVelocity();
+        control.UpdateState(PlayerState.OnAir);
+        control.SetMoveDirection(ladder.GetExitDirection().x >= 0f ? Vector3.right : Vector3.left);
+        control.AddForce(ladder.GetExitDirection(), ForceMode.Impulse);
+        if (ladder.disabledXVelocity)
+            control.DisableMoveForce();
+    }
+
+    public void StopControl()
+    {
+        StopAllCoroutines();
+    }
+}

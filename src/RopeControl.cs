@@ -1,0 +1,61 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Hangs the runner on the rope it touched and swings it forward around the rope's top until a
+/// RopeExit or a tap lets it go (ExitRope), at the latest when the rope is level with its top.
+/// </summary>
+public class RopeControl : MonoBehaviour, IStopControl
+{
+    [SerializeField] private float swingSpeed = 100f;
+    private Controller control;
+    private Rope rope;
+
+    private void Awake()
+    {
+        control = GetComponent<Controller>();
+    }
+
+    public void StartRope(Transform ropeTop)
+    {
+        Rope rope = ropeTop.parent.GetComponent<Rope>();
+        if (!control.GetInteractionState() || rope == control.GetLastPlatform())
+            return;
+        this.rope = rope;
+        control.SetLastPlatform(rope);
+        control.UpdateState(PlayerState.OnRope);
+        control.SetAnimBool("OnRope", true);
+        control.ResetVelocity();
+        StartCoroutine(SwingOnRope(ropeTop));
+    }
+
+    private IEnumerator SwingOnRope(Transform ropeTop)
+    {
+        Vector3 offset = transform.position - ropeTop.position;
+        float degreesPerSecond = control.GetMoveDirection().x > 0f ? swingSpeed : -swingSpeed;
+        while (offset.y < 0f)
+        {
+            offset = Quaternion.Euler(0f, 0f, degreesPerSecond * Time.deltaTime) * offset;
+            transform.position = ropeTop.position + offset;
+            yield return null;
+        }
+        ExitRope();
+    }
+
+    public void ExitRope()
+    {
+        StopAllCoroutines();
+        control.SetAnimBool("OnRope", false);
+        control.ResetVelocity();
+        control.UpdateState(PlayerState.OnAir);
+        control.SetMoveDirection(rope.GetExitForce().x >= 0f ? Vector3.right : Vector3.left);
+        control.AddForce(rope.GetExitForce(), ForceMode.Impulse);
+        if (rope.disabledXVelocity)
+            control.DisableMoveForce();
+    }
+
+    public void StopControl()
+    {
+        StopAllCoroutines();
+    }
+}

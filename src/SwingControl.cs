@@ -1,0 +1,56 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Keeps the runner on the swing's seat for the swing time, then jumps it off (ExitSwing, also on
+/// a tap) the way PhysicsSimulation previews it: exit gravity, then the swing jump.
+/// </summary>
+public class SwingControl : MonoBehaviour, IStopControl
+{
+    private Controller control;
+    private Swing swing;
+
+    private void Awake()
+    {
+        control = GetComponent<Controller>();
+    }
+
+    public void StartSwing(Swing swing)
+    {
+        if (!control.GetInteractionState() || swing == control.GetLastPlatform())
+            return;
+        this.swing = swing;
+        control.SetLastPlatform(swing);
+        control.UpdateState(PlayerState.OnSwing);
+        control.SetAnimBool("OnSwing", true);
+        control.ResetVelocity();
+        StartCoroutine(Ride());
+    }
+
+    private IEnumerator Ride()
+    {
+        for (float time = 0f; time < swing.swingTime; time += Time.deltaTime)
+        {
+            transform.position = swing.GetSeatPosition();
+            yield return null;
+        }
+        ExitSwing();
+    }
+
+    public void ExitSwing()
+    {
+        StopAllCoroutines();
+        control.SetAnimBool("OnSwing", false);
+        control.ResetVelocity();
+        control.UpdateState(PlayerState.OnAir);
+        control.SetMoveDirection(swing.GetExitDirection().x >= 0f ? Vector3.right : Vector3.left);
+        if (swing.disabledXVelocity)
+            control.DisableMoveForceSimulate(swing.exitGravity);
+        control.SwingJumpSimulate(swing.GetExitForce());
+    }
+
+    public void StopControl()
+    {
+        StopAllCoroutines();
+    }
+}

@@ -1,0 +1,214 @@
+// Stand-in for the engine's services (time, random, log, preferences, application, resources, input) and its rendering
+// components, which only keep what is set on them.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; } = 0.02f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float time { get; internal set; }
+        public static float timeScale { get; set; } = 1;
+        public static int frameCount { get; internal set; }
+        public static float unscaledDeltaTime => deltaTime;
+    }
+
+    public static class Random
+    {
+        static System.Random rng = new System.Random(1);
+        public static void InitState(int seed) => rng = new System.Random(seed);
+        public static int Range(int min, int max) => max > min ? min + rng.Next(max - min) : min;
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static float value => (float)rng.NextDouble();
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+    }
+
+    /// <summary>Player preferences, kept in memory for the session.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static T Get<T>(string key, T fallback) => values.TryGetValue(key, out var v) && v is T t ? t : fallback;
+        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
+        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
+        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static void SetFloat(string key, float value) => values[key] = value;
+        public static void SetString(string key, string value) => values[key] = value;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteKey(string key) => values.Remove(key);
+        public static void DeleteAll() => values.Clear();
+        public static void Save() { }
+    }
+
+    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer, WebGLPlayer }
+
+    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional, German, French, Spanish, Turkish, Japanese, Korean, Russian, Unknown }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage { get; set; } = MachineLanguage();
+        public static bool isEditor => false;
+        public static void OpenURL(string url) => Host.OpenedUrls.Add(url);
+
+        internal static SystemLanguage MachineLanguage()
+        {
+            var culture = CultureInfo.CurrentUICulture;
+            switch (culture.TwoLetterISOLanguageName)
+            {
+                case "en": return SystemLanguage.English;
+                case "zh": return culture.Name.Contains("Hant") || culture.Name.EndsWith("TW") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+                case "de": return SystemLanguage.German;
+                case "fr": return SystemLanguage.French;
+                case "es": return SystemLanguage.Spanish;
+                case "tr": return SystemLanguage.Turkish;
+                case "ja": return SystemLanguage.Japanese;
+                case "ko": return SystemLanguage.Korean;
+                case "ru": return SystemLanguage.Russian;
+                case "iv": return SystemLanguage.English;
+                default: return SystemLanguage.Unknown;
+            }
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; }
+        public TextAsset(string text) { this.text = text; }
+    }
+
+    /// <summary>Loads text assets from the Resources folder beside the program (any extension).</summary>
+    public static class Resources
+    {
+        public static T Load<T>(string path) where T : Object
+        {
+            var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+            if (typeof(T) != typeof(TextAsset) || !Directory.Exists(dir)) return null;
+            foreach (var file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
+                return (T)(Object)new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            return null;
+        }
+    }
+
+    /// <summary>The screen's touch: a tap given to Host.Tap is the press of the next frame.</summary>
+    public static class Input
+    {
+        internal static bool pending, tapped;
+        public static bool GetMouseButtonDown(int button) => button == 0 && tapped;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize { get; set; } = 5;
+        public bool orthographic { get; set; }
+        public float fieldOfView { get; set; } = 60;
+        public static Camera main => Object.FindObjectOfType<Camera>();
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public class Texture : Object
+    {
+        public Texture() { }
+        public Texture(string name) { this.name = name; }
+    }
+
+    public class Sprite : Object
+    {
+        public Sprite() { }
+        public Sprite(string name) { this.name = name; }
+    }
+
+    public class Material : Object
+    {
+        public Texture mainTexture { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Material() { }
+        public Material(string name) { this.name = name; }
+        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
+    }
+
+    public class Renderer : Component
+    {
+        public Material material { get; set; }
+        public Material sharedMaterial { get => material; set => material = value; }
+        public bool enabled { get; set; } = true;
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+
+    /// <summary>Keeps the state played and the parameters set; nothing is animated.</summary>
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public string CurrentState { get; private set; }
+        public float NormalizedTime { get; private set; }
+        public float speed { get; set; } = 1;
+        public bool applyRootMotion { get; set; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0)
+        {
+            CurrentState = stateName;
+            NormalizedTime = normalizedTime;
+        }
+
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
+        public void SetTrigger(string name) => parameters[name] = true;
+    }
+
+    /// <summary>Alive for its duration after Play; draws nothing.</summary>
+    public class ParticleSystem : Component
+    {
+        float startedAt = float.NegativeInfinity;
+        public float duration { get; set; } = 1;
+        public bool isPlaying => IsAlive();
+        public void Play() => startedAt = Time.time;
+        public void Stop() => startedAt = float.NegativeInfinity;
+        public bool IsAlive() => Time.time - startedAt < duration;
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public class RangeAttribute : Attribute
+    {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+    [AttributeUsage(AttributeTargets.Class)]
+    public class CreateAssetMenuAttribute : Attribute
+    {
+        public string fileName { get; set; }
+        public string menuName { get; set; }
+        public int order { get; set; }
+    }
+    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+}
