@@ -57,7 +57,7 @@ public class BasicCoroutineHandler : MonoBehaviour {
     }
 
     public void WaitUntil(CustomWaitDelegate callback, Action onCompletedCallback = null) {
-        StartCoroutine(UpdateWhile(timeElapsed => { return callback(); }, () => { onCompletedCallback?.Invoke(); }));
+        StartCoroutine(UpdateWhile(timeElapsed => { return !callback(); }, () => { onCompletedCallback?.Invoke(); }));
     }
 
     /// <summary>

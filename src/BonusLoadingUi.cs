@@ -96,7 +96,7 @@ public class BonusLoadingUi : MonoBehaviour {
     }
 
     private void CreateAnimationForLevelText() {
-        Vector3 levelTextLocation = levelText.position;
+        Vector3 levelTextLocation = (_isCurrentLanguageEnglish ? levelText : levelTextForeign).position;
         // Starts the label about 1.1 camera half-heights below the panel, off screen, and keeps
         // its designed place as the target.
         levelText.position = transform.position - UiManagerNew.Instance.uiCamera.orthographicSize * 1.1f * Vector3.up;

@@ -3,8 +3,8 @@ using GameUI;
 using UnityEngine;
 
 /// <summary>
-/// The runner: runs by itself along its move direction, jumps on a tap (or the AI's choice) by
-/// state, and shows its character. The "Simulate" members are the plain physics that
+/// The runner: runs by itself along its move direction, jumps on a tap by state, and shows its
+/// character. The "Simulate" members are the plain physics that
 /// PhysicsSimulation also runs by hand.
 /// </summary>
 public class Controller : MonoBehaviour
@@ -15,8 +15,6 @@ public class Controller : MonoBehaviour
     [SerializeField] private float jumpForce = 14f;
     [SerializeField] private float secondJumpForce = 12f;
     [SerializeField] private float wallSlideSpeed = 3f;
-    [SerializeField] private float aiWallTime = 0.3f;
-    [SerializeField] private float aiTapChance = 0.02f;
     [SerializeField] private List<CharacterBase> characters = new List<CharacterBase>();
     [SerializeField] private Material material;
     public bool isGamePlaying;
@@ -49,7 +47,7 @@ public class Controller : MonoBehaviour
 
     private void Update()
     {
-        if (isGamePlaying && (isAIPlayer ? AiTap() : Input.GetMouseButtonDown(0)))
+        if (isGamePlaying && !isAIPlayer && Input.GetMouseButtonDown(0))
         {
             Tap();
         }
@@ -95,19 +93,6 @@ public class Controller : MonoBehaviour
             default: return;
         }
         SetAnimBool("isJumped", true);
-    }
-
-    /// <summary>
-    /// The AI jumps off the ground and the air boots at random and leaves a wall after aiWallTime
-    /// of sliding.
-    /// </summary>
-    private bool AiTap()
-    {
-        if (state == PlayerState.ClimbingDown)
-        {
-            return Time.time - climbTime > aiWallTime;
-        }
-        return (state == PlayerState.OnGround || state == PlayerState.OnAirBoots) && Random.value < aiTapChance;
     }
 
     /// <summary>

@@ -31,7 +31,8 @@ public class RopeControl : MonoBehaviour, IStopControl
 
     private IEnumerator SwingOnRope(Transform ropeTop)
     {
-        Vector3 offset = transform.position - ropeTop.position;
+        // The runner takes the rope right under its top.
+        Vector3 offset = Vector3.down * (ropeTop.position.y - transform.position.y);
         float degreesPerSecond = control.GetMoveDirection().x > 0f ? swingSpeed : -swingSpeed;
         while (offset.y < 0f)
         {

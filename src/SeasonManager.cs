@@ -12,7 +12,9 @@ public class SeasonManager : MonoBehaviour
 
     public static int CurrentSeason => Values.GameCount / Instance.gamesPerSeason + 1;
 
+#pragma warning disable CS0067 // declared for UiManagerNew, which only unsubscribes
     public event Action<GameManager.GameMode, int> OnGameFinishProcessed;
+#pragma warning restore CS0067
 
     private void Awake()
     {

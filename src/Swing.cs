@@ -10,16 +10,20 @@ public class Swing : PlatformBase
     public float swingTime = 0.8f;
     [SerializeField] private float length = 3f;
     [SerializeField] private float maxAngle = 70f;
-    private float startTime;
+    private float endTime;
 
+    /// <summary>
+    /// A swing still moving is not restarted: a second runner takes the seat where it is.
+    /// </summary>
     public void StartSwing()
     {
-        startTime = Time.time;
+        if (Time.time > endTime)
+            endTime = Time.time + swingTime;
     }
 
     public Vector3 GetSeatPosition()
     {
-        float angle = maxAngle * Mathf.Sin(Mathf.Clamp01((Time.time - startTime) / swingTime) * Mathf.PI / 2f);
+        float angle = maxAngle * Mathf.Sin(Mathf.Clamp01(1f - (endTime - Time.time) / swingTime) * Mathf.PI / 2f);
         Vector3 pivot = transform.position + Vector3.up * length;
         return pivot + Quaternion.Euler(0f, 0f, Mathf.Sign(exitDirection.x) * angle) * Vector3.down * length;
     }

@@ -26,7 +26,7 @@ public static partial class Scene
         breakForce.breakDirection = Vector3.up;
         breakForce.breakPower = 8f;
         Box<ForceArea>("ForceArea", t, new Vector3(90f, 3f), new Vector3(4f, 6f));
-        var trampoline = Box<Trampoline>("Trampoline", t, new Vector3(102f, 0.25f), new Vector3(4f, 0.5f));
+        var trampoline = Box<Trampoline>("Trampoline", t, new Vector3(112f, 0.25f), new Vector3(4f, 0.5f));
         trampoline.exitDirection = new Vector3(6f, 22f);
         trampoline.disabledXVelocity = true;
         Box("Wall", t, new Vector3(125f, 6f), new Vector3(1f, 6f), false);

@@ -43,7 +43,9 @@ public static partial class Scene
                 item.pricePanel = StoreUi<Image>("PricePanel", item.transform).gameObject;
                 item.priceText = StoreUi<TextMeshProUGUI>("Price", item.pricePanel.transform);
                 item.lockedPanel = StoreUi<Image>("Locked", item.transform).gameObject;
-                item.lockIcon = StoreUi<Image>("Lock", item.lockedPanel.transform).gameObject;
+                var lockIcon = StoreUi<TextMeshProUGUI>("Lock", item.lockedPanel.transform);
+                lockIcon.text = "locked";
+                item.lockIcon = lockIcon.gameObject;
                 if (type == StoreItemType.Tshirt)
                 {
                     ShirtTextures.Add(item.tshirtTexture = new Texture("Shirt" + id));

@@ -36,7 +36,7 @@ public static partial class Scene
         var particles = new List<ParticleSystem>();
         for (var i = 0; i < 3; i++)
         {
-            particles.Add(UiPart<ParticleSystem>("CoinCollectedFx" + i, coins.transform));
+            particles.Add(new GameObject("CoinCollectedFx" + i).AddComponent<ParticleSystem>());
         }
         Host.SetField(coins, "coinCollectedParticles", particles);
         coins.vibrationsManager = coins.gameObject.AddComponent<NiceVibrationsDemoManager>();
@@ -92,11 +92,7 @@ public static partial class Scene
 
         var record = ui.worldRecordUi = UiPanel<WorldRecordUi>("WorldRecordEnd", canvas);
         record.worldRecordData = ScriptableObject.CreateInstance<WorldRecordData>();
-        record.worldRecordData.worldRecordData = new List<MapWorldRecordData>
-        {
-            new MapWorldRecordData { mapID = 1, worldRecord = 40f },
-            new MapWorldRecordData { mapID = 2, worldRecord = 10f }
-        };
+        record.worldRecordData.worldRecordData = new List<MapWorldRecordData> { new MapWorldRecordData { mapID = 1, worldRecord = 90f } };
         record.timeText = UiText("RecordTime", record.transform, "");
         record.recordText = UiText("RecordBest", record.transform, "");
         record.scoreText = UiText("RecordScore", record.transform, "");

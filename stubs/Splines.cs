@@ -25,9 +25,8 @@ namespace Dreamteck.Splines
         [SerializeField] private SplinePoint[] points = new SplinePoint[0];
 
         public void SetPoints(SplinePoint[] newPoints) => points = newPoints;
-        public SplinePoint[] GetPoints() => points;
 
-        public float CalculateLength()
+        private float CalculateLength()
         {
             float length = 0;
             for (var i = 1; i < points.Length; i++) length += Vector3.Distance(points[i - 1].position, points[i].position);

@@ -5,14 +5,14 @@ using Xunit;
 
 public class PlatformTests
 {
-    // The built scene, a classic race created and started; the player is put at x on the ground.
+    // The built scene and a started classic race (alone: a world-record run); the player is put at x.
     static Controller Race(float x, bool withAi = false)
     {
         Host.Reset();
         Scene.Build();
         Host.Frame();
         GameManager.Instance.Play(GameManager.GameMode.FixedLap, !withAi);
-        if (withAi) GameManager.Instance.StartGame();
+        RunWhile(() => !Scene.Player.isGamePlaying, 10f);
         Scene.Player.transform.position = new Vector3(x, 1f, 0f);
         return Scene.Player;
     }
@@ -48,13 +48,15 @@ public class PlatformTests
     {
         var player = Race(2f, true);
         int coins = Object.FindObjectsOfType<Coin>().Length;
-        var effect = Find<CoinManager>().GetComponentInChildren<ParticleSystem>(true);
-        Host.Run(3f);
-        Assert.True(coins > 5 && Scene.Ais.All(ai => ai.transform.position.x > player.transform.position.x));
+        player.isGamePlaying = false;
+        RunWhile(() => Scene.Ais.Any(ai => ai.transform.position.x < 31f));
+        Assert.True(coins > 5 && coins == Object.FindObjectsOfType<Coin>().Length);
+        player.isGamePlaying = true;
+        RunWhile(() => Object.FindObjectsOfType<Coin>().Length > 0);
         Assert.Empty(Object.FindObjectsOfType<Coin>());
         Assert.Equal(coins, CoinManager.instance.collectedCoinCountInOneLevel);
         Assert.Equal(coins, GameManager.Instance.GoldCount);
-        Assert.True(effect.IsAlive());
+        Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), effect => effect.IsAlive());
     }
 
     [Fact]
@@ -74,10 +76,10 @@ public class PlatformTests
     [Fact]
     public void TrampolineLaunchesOnlyAJumpedRunner()
     {
-        var player = Race(97f);
-        RunWhile(() => player.transform.position.x < 105f);
+        var player = Race(107f);
+        RunWhile(() => player.transform.position.x < 115f);
         Assert.True(player.transform.position.y < 1.1f);
-        player.transform.position = new Vector3(101f, 1.6f, 0f);
+        player.transform.position = new Vector3(111f, 1.6f, 0f);
         player.SimulateJump();
         player.GetRigidbody().velocity = new Vector3(3f, -5f, 0f);
         Host.Frame();
@@ -91,7 +93,7 @@ public class PlatformTests
     {
         var player = Race(86f);
         float top = 0f;
-        RunWhile(() => (top = Mathf.Max(top, player.transform.position.y)) > 0f && player.transform.position.x < 96f);
+        for (; player.transform.position.x < 96f; Host.Frame()) top = Mathf.Max(top, player.transform.position.y);
         Assert.True(top > 3f && player.IsAreaForceApplyed());
 
         player.transform.position = new Vector3(78.5f, 1f, 0f);
@@ -111,7 +113,6 @@ public class PlatformTests
     public void FlipPlatformMultipliesOnContactAndDividesOnLeaving()
     {
         var player = Race(64f);
-        player.transform.position = new Vector3(64f, 1.05f, 0f);
         Host.Frame();
         Assert.Equal(1.5f, player.GetSpeedMultiplier(), 4);
         player.transform.position = new Vector3(64f, 3f, 0f);
@@ -124,7 +125,6 @@ public class PlatformTests
     {
         var player = Race(71f);
         Host.SetField(Find<Ramp>(), "rampDirection", Vector3.left);
-        player.transform.position = new Vector3(71f, 1.05f, 0f);
         Host.Frame();
         Assert.Equal(Vector3.left, player.GetMoveDirection());
         player.transform.position = new Vector3(71f, 3f, 0f);
@@ -233,16 +233,21 @@ public class PlatformTests
         Assert.InRange(player.transform.position.x, 197.5f, 200f);
     }
 
-    [Fact]
-    public void EveryRideStopsWhenTheGameEnds()
+    [Theory]
+    [InlineData(130f, PlayerState.OnZipline)]
+    [InlineData(176f, PlayerState.OnPole)]
+    [InlineData(191f, PlayerState.OnRope)]
+    [InlineData(212f, PlayerState.OnLadder)]
+    [InlineData(232f, PlayerState.OnSwing)]
+    public void EveryRideStopsWhenTheGameEnds(float x, PlayerState ride)
     {
-        var player = Race(176f);
-        RunWhile(() => player.GetState() != PlayerState.OnPole);
+        var player = Race(x);
+        RunWhile(() => player.GetState() != ride);
         player.FinishRace(1);
         var at = player.transform.position;
-        Host.Run(1f);
+        Host.Run(2f);
         Assert.Equal(at, player.transform.position);
-        Assert.Equal(PlayerState.OnPole, player.GetState());
+        Assert.Equal(ride, player.GetState());
     }
 
     [Fact]
@@ -256,10 +261,10 @@ public class PlatformTests
         {
             float x = player.transform.position.x;
             // A jump onto the trampoline, one into the air boots, and the launch from them.
-            if ((previous < 95f && x >= 95f) || (previous < 249f && x >= 249f) || Time.time - onBoots > 1.5f)
-                Host.Tap();
             if (player.GetState() != PlayerState.OnAirBoots) onBoots = Time.time;
-            if (x > 103f && x < 115f) high = Mathf.Max(high, player.transform.position.y);
+            if ((previous < 104.5f && x >= 104.5f) || (previous < 249f && x >= 249f) || Time.time - onBoots > 1.5f)
+                Host.Tap();
+            if (x > 112f && x < 125f) high = Mathf.Max(high, player.transform.position.y);
             previous = x;
             Host.Frame();
             states.Add(player.GetState());

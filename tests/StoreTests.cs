@@ -9,8 +9,8 @@ public class StoreTests
     {
         Host.Reset();
         Scene.Build();
+        PlayerPrefs.SetInt("GoldCount", gold);
         Host.Frame();
-        GameManager.Instance.GoldCount = gold;
         Click("Store");
         return StoreManager.Instance;
     }
@@ -18,6 +18,7 @@ public class StoreTests
     static void Click(string name) => Host.Click(Host.Find(name));
     static StoreItemScript Item(string name) => Host.Find(name).GetComponent<StoreItemScript>();
     static string Text(string key) => MultiLanguageControl.Instance.GetText(key);
+    static void Own(StoreItemType type, string ids) => PlayerPrefs.SetString(PlayerPrefKeys.PurchasedStoreItems(type), ids);
     static Material ModelMaterial(int character) =>
         Host.Find("StoreCharacter" + character).GetComponentInChildren<SkinnedMeshRenderer>().material;
 
@@ -45,7 +46,7 @@ public class StoreTests
     public void OwnedItemIsEquippedUnownedIsPreviewedWithPrice()
     {
         var store = Open(500);
-        PlayerPrefs.SetString(PlayerPrefKeys.PurchasedStoreItems(StoreItemType.Character), "_2_");
+        Own(StoreItemType.Character, "_2_");
         Click("TabCharacter");
         Assert.Equal(store.selectedTabColor, store.typeDatas[2].tab.GetComponent<Image>().color);
         Click("Character1");
@@ -81,21 +82,14 @@ public class StoreTests
     }
 
     [Fact]
-    public void TooLittleGoldBuysNothing()
+    public void TooLittleGoldOrAnIdInsideAnotherBuysNothing()
     {
         var store = Open(300);
         Click("Tshirt2");
         Assert.False(store.buyButton.interactable);
         store.buyButton.onClick.Invoke();
         Assert.Equal(300, GameManager.Instance.GoldCount);
-        Assert.False(StoreManager.IsItemPurchased(Item("Tshirt2")));
-    }
-
-    [Fact]
-    public void IdIsMatchedWholeInPurchases()
-    {
-        Open(0);
-        PlayerPrefs.SetString(PlayerPrefKeys.PurchasedStoreItems(StoreItemType.Tshirt), "_11__21_");
+        Own(StoreItemType.Tshirt, "_11__21_");
         Assert.False(StoreManager.IsItemPurchased(Item("Tshirt1")));
         Assert.False(StoreManager.IsItemPurchased(Item("Tshirt2")));
     }
@@ -109,16 +103,41 @@ public class StoreTests
         Host.Run(5);
         Assert.Equal(600, GameManager.Instance.GoldCount);
         Assert.True(store.buyButton.interactable);
-        Assert.False(Item("Tshirt3").lockIcon.activeSelf);
+        Assert.False(Item("Tshirt2").lockIcon.activeSelf);
     }
 
     [Fact]
-    public void BackClosesStore()
+    public void BackClosesAndReopeningShowsFirstTabAndGoldWonMeanwhile()
     {
-        Open(0);
+        var store = Open(0);
+        Click("TabCharacter");
         Click("StoreBack");
         Assert.Null(Host.Find("StoreScreen"));
         Assert.Null(Host.Find("StoreModel"));
         Assert.Equal(1, UiManagerNew.Instance.mainMenuUi.GetComponent<CanvasGroup>().alpha);
+        GameManager.Instance.GoldCount = 300;
+        Click("Store");
+        Assert.Equal(store.selectedTabColor, store.typeDatas[0].tab.GetComponent<Image>().color);
+        Assert.False(Item("Tshirt1").lockIcon.activeSelf);
+    }
+
+    [Fact]
+    public void ItemsInUseAreReadBackAndWornInTheRace()
+    {
+        var store = Open(0);
+        Own(StoreItemType.Tshirt, "_2_");
+        Own(StoreItemType.Animation, "_1_");
+        Own(StoreItemType.Character, "_2_");
+        Click("Tshirt2");
+        Click("TabAnimation");
+        Click("Animation1");
+        Click("TabCharacter");
+        Click("Character2");
+        Assert.Equal(1, store.AnimationInUse());
+        Click("StoreBack");
+        Click("PlayClassic");
+        var body = Host.Find("PlayerCharacter2").GetComponentInChildren<SkinnedMeshRenderer>();
+        Assert.Same(Scene.ShirtTextures[2], body.material.mainTexture);
+        Assert.DoesNotContain(Scene.AiMaterials, m => m.mainTexture == Scene.ShirtTextures[2]);
     }
 }

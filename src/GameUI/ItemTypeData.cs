@@ -15,7 +15,11 @@ namespace GameUI
 		public Button tab;
 		public GameObject itemContainer;
 
-		public List<StoreItemScript> Items { get; private set; }
+		// Gathered from the container on each read, so what is in use can be read before Initialize.
+		public List<StoreItemScript> Items
+		{
+			get { return new List<StoreItemScript>(itemContainer.GetComponentsInChildren<StoreItemScript>(true)); }
+		}
 
 		public int DefaultItemId
 		{
@@ -24,7 +28,6 @@ namespace GameUI
 
 		public void Initialize(int index)
 		{
-			Items = new List<StoreItemScript>(itemContainer.GetComponentsInChildren<StoreItemScript>(true));
 			tab.onClick.AddListener(() => StoreManager.Instance.SelectTab(index));
 		}
 	}

@@ -1,5 +1,4 @@
 // Stand-in for the engine's physics: bodies and colliders as axis-aligned boxes, plain integration.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -104,10 +103,9 @@ namespace UnityEngine
                         {
                             Bounds a = c.bounds, b = w.bounds;
                             if (!a.Overlaps(b, -Eps)) continue;
-                            bool up = v != 0 ? v < 0 : Get(a.center, i) > Get(b.center, i);
-                            body.position += Axis(i) * (up ? Get(b.max, i) - Get(a.min, i) : Get(b.min, i) - Get(a.max, i));
-                            if (v != 0) body.velocity -= Axis(i) * v;
-                            v = 0;
+                            bool positive = v != 0 ? v < 0 : Get(a.center, i) > Get(b.center, i);
+                            body.position += Axis(i) * (positive ? Get(b.max, i) - Get(a.min, i) : Get(b.min, i) - Get(a.max, i));
+                            body.velocity -= Axis(i) * Get(body.velocity, i);
                         }
                 }
             }
