@@ -27,6 +27,7 @@ namespace GameUI
             storeButton.onClick.AddListener(() =>
             {
                 StoreManager.Instance.gameObject.SetActive(true);
+                StoreManager.Instance.SelectTab(0);
                 UiManagerNew.Instance.ShowPanel(UiManagerNew.UiPanelType.Empty);
             });
             rateButton.onClick.AddListener(UiManagerNew.Instance.GoToStorePage);
