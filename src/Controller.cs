@@ -213,6 +213,28 @@ public class Controller : MonoBehaviour
         lastJumpTime = Time.time;
     }
 
+    /// <summary>
+    /// A pole, rope, ladder or swing lets the runner go: in the air toward the exit side, with the
+    /// platform's exit force as an impulse, as PhysicsSimulation previews it.
+    /// </summary>
+    public void ExitRide(PlatformBase platform, string animBool)
+    {
+        SetAnimBool(animBool, false);
+        ResetVelocity();
+        UpdateState(PlayerState.OnAir);
+        SetMoveDirection(platform.GetExitDirection().x >= 0f ? Vector3.right : Vector3.left);
+        if (platform is Swing swing)
+        {
+            if (swing.disabledXVelocity)
+                DisableMoveForceSimulate(swing.exitGravity);
+            SwingJumpSimulate(swing.GetExitForce());
+            return;
+        }
+        AddForce(platform.GetExitDirection(), ForceMode.Impulse);
+        if (platform.disabledXVelocity)
+            DisableMoveForce();
+    }
+
     public void SetDoubleJumpState(bool state) => doubleJump = state;
     public bool IsJumped() => jumped;
     public float GetLastJumpTime() => lastJumpTime;

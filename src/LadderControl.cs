@@ -42,13 +42,7 @@ public class LadderControl : MonoBehaviour, IStopControl
     public void ExitLadder()
     {
         StopAllCoroutines();
-        control.SetAnimBool("OnLadder", false);
-        control.ResetVelocity();
-        control.UpdateState(PlayerState.OnAir);
-        control.SetMoveDirection(ladder.GetExitDirection().x >= 0f ? Vector3.right : Vector3.left);
-        control.AddForce(ladder.GetExitDirection(), ForceMode.Impulse);
-        if (ladder.disabledXVelocity)
-            control.DisableMoveForce();
+        control.ExitRide(ladder, "OnLadder");
     }
 
     public void StopControl()

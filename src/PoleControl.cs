@@ -45,13 +45,7 @@ public class PoleControl : MonoBehaviour, IStopControl
     public void ExitPole()
     {
         StopAllCoroutines();
-        control.SetAnimBool("OnPole", false);
-        control.ResetVelocity();
-        control.UpdateState(PlayerState.OnAir);
-        control.SetMoveDirection(pole.GetExitForce().x >= 0f ? Vector3.right : Vector3.left);
-        control.AddForce(pole.GetExitForce(), ForceMode.Impulse);
-        if (pole.disabledXVelocity)
-            control.DisableMoveForce();
+        control.ExitRide(pole, "OnPole");
     }
 
     public void StopControl()

@@ -46,13 +46,7 @@ public class RopeControl : MonoBehaviour, IStopControl
     public void ExitRope()
     {
         StopAllCoroutines();
-        control.SetAnimBool("OnRope", false);
-        control.ResetVelocity();
-        control.UpdateState(PlayerState.OnAir);
-        control.SetMoveDirection(rope.GetExitForce().x >= 0f ? Vector3.right : Vector3.left);
-        control.AddForce(rope.GetExitForce(), ForceMode.Impulse);
-        if (rope.disabledXVelocity)
-            control.DisableMoveForce();
+        control.ExitRide(rope, "OnRope");
     }
 
     public void StopControl()

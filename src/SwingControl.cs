@@ -40,13 +40,7 @@ public class SwingControl : MonoBehaviour, IStopControl
     public void ExitSwing()
     {
         StopAllCoroutines();
-        control.SetAnimBool("OnSwing", false);
-        control.ResetVelocity();
-        control.UpdateState(PlayerState.OnAir);
-        control.SetMoveDirection(swing.GetExitDirection().x >= 0f ? Vector3.right : Vector3.left);
-        if (swing.disabledXVelocity)
-            control.DisableMoveForceSimulate(swing.exitGravity);
-        control.SwingJumpSimulate(swing.GetExitForce());
+        control.ExitRide(swing, "OnSwing");
     }
 
     public void StopControl()

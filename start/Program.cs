@@ -87,8 +87,10 @@ public static class Program
         var lines = new System.Collections.Generic.List<string> { "shown: " + string.Join(", ", panels.Select(g => g.name)) };
         foreach (var g in shown)
         {
-            var text = g.GetComponent<TMP_Text>();
+            var text = g.GetComponent<TextMeshProUGUI>();
             if (text != null && text.text != "") lines.Add($"  text {g.name}: {text.text}");
+            var image = g.GetComponent<Image>();
+            if (image != null && image.sprite != null) lines.Add($"  image {g.name}: {image.sprite.name}");
             var button = g.GetComponent<Button>();
             if (button != null) lines.Add($"  button {g.name}" + (button.interactable ? "" : " (disabled)"));
             else if (g.GetComponent<IPointerClickHandler>() != null) lines.Add($"  item {g.name}");
