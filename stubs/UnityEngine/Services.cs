@@ -12,9 +12,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; } = 0.02f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; internal set; }
-        public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
     }
 
     public static class Random
@@ -40,26 +38,21 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         static T Get<T>(string key, T fallback) => values.TryGetValue(key, out var v) && v is T t ? t : fallback;
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer, WebGLPlayer }
+    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
-    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional, German, French, Spanish, Turkish, Japanese, Korean, Russian, Unknown }
+    public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional, Unknown }
 
     public static class Application
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage { get; set; } = MachineLanguage();
-        public static bool isEditor => false;
         public static void OpenURL(string url) => Host.OpenedUrls.Add(url);
 
         internal static SystemLanguage MachineLanguage()
@@ -69,13 +62,6 @@ namespace UnityEngine
             {
                 case "en": return SystemLanguage.English;
                 case "zh": return culture.Name.Contains("Hant") || culture.Name.EndsWith("TW") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                case "de": return SystemLanguage.German;
-                case "fr": return SystemLanguage.French;
-                case "es": return SystemLanguage.Spanish;
-                case "tr": return SystemLanguage.Turkish;
-                case "ja": return SystemLanguage.Japanese;
-                case "ko": return SystemLanguage.Korean;
-                case "ru": return SystemLanguage.Russian;
                 case "iv": return SystemLanguage.English;
                 default: return SystemLanguage.Unknown;
             }
@@ -111,8 +97,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5;
-        public bool orthographic { get; set; }
-        public float fieldOfView { get; set; } = 60;
         public static Camera main => Object.FindObjectOfType<Camera>();
     }
 
@@ -147,11 +131,9 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material { get; set; }
-        public Material sharedMaterial { get => material; set => material = value; }
         public bool enabled { get; set; } = true;
     }
 
-    public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
 
     /// <summary>Keeps the state played and the parameters set; nothing is animated.</summary>
@@ -161,7 +143,6 @@ namespace UnityEngine
         public string CurrentState { get; private set; }
         public float NormalizedTime { get; private set; }
         public float speed { get; set; } = 1;
-        public bool applyRootMotion { get; set; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0)
         {
@@ -171,11 +152,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
-        public void SetTrigger(string name) => parameters[name] = true;
     }
 
     /// <summary>Alive for its duration after Play; draws nothing.</summary>
@@ -183,17 +159,12 @@ namespace UnityEngine
     {
         float startedAt = float.NegativeInfinity;
         public float duration { get; set; } = 1;
-        public bool isPlaying => IsAlive();
         public void Play() => startedAt = Time.time;
-        public void Stop() => startedAt = float.NegativeInfinity;
         public bool IsAlive() => Time.time - startedAt < duration;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute
     {
@@ -208,7 +179,4 @@ namespace UnityEngine
         public int order { get; set; }
     }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
 }

@@ -7,29 +7,14 @@ using UnityEngine.Events;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T>(T arg);
 
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             foreach (var l in listeners.ToArray()) l();
-        }
-    }
-
-    public class UnityEvent<T>
-    {
-        readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
-        public void AddListener(UnityAction<T> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T> call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T arg)
-        {
-            foreach (var l in listeners.ToArray()) l(arg);
         }
     }
 }
@@ -61,7 +46,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1;
     }
 
     public class Selectable : Behaviour
@@ -96,18 +80,6 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-        string value = "";
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public TMP_InputValidator inputValidator { get; set; }
-        public string text
-        {
-            get => value;
-            set
-            {
-                this.value = value ?? "";
-                onValueChanged.Invoke(this.value);
-            }
-        }
+        public string text { get; set; } = "";
     }
 }
