@@ -18,7 +18,7 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scene.Build();
         Host.Frame();
-        Console.WriteLine("commands: screen, click NAME, tap, wait SECONDS, runner, preview KIND, quit");
+        Console.WriteLine("commands: screen, click NAME, type NAME TEXT, tap, wait SECONDS, runner, preview KIND, quit");
         Console.WriteLine(Screen());
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -36,6 +36,12 @@ public static class Program
                 case "click":
                     Console.WriteLine(Host.Click(arg) ? "clicked " + arg : "nothing to click named " + arg);
                     Host.Frame();
+                    break;
+                case "type":
+                    var field = arg.Split(' ', 2);
+                    var input = Host.Find(field[0])?.GetComponent<TMP_InputField>();
+                    if (input != null) input.text = field.Length > 1 ? field[1] : "";
+                    Console.WriteLine(input != null ? "typed into " + field[0] : "no text field named " + field[0]);
                     break;
                 case "tap":
                     Host.Tap();
