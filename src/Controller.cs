@@ -214,12 +214,27 @@ public class Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// A pole, rope, ladder or swing lets the runner go: in the air toward the exit side, with the
-    /// platform's exit force as an impulse, as PhysicsSimulation previews it.
+    /// The runner takes a pole, rope, ladder or swing (its state and animation bool), unless
+    /// interaction is off or it is the platform just used; false when it does not.
     /// </summary>
-    public void ExitRide(PlatformBase platform, string animBool)
+    public bool StartRide(PlatformBase platform, PlayerState rideState)
     {
-        SetAnimBool(animBool, false);
+        if (!GetInteractionState() || platform == lastPlatform)
+            return false;
+        SetLastPlatform(platform);
+        UpdateState(rideState);
+        SetAnimBool(rideState.ToString(), true);
+        ResetVelocity();
+        return true;
+    }
+
+    /// <summary>
+    /// The ride lets the runner go: in the air toward the exit side, with the platform's exit
+    /// force as an impulse, as PhysicsSimulation previews it.
+    /// </summary>
+    public void ExitRide(PlatformBase platform, PlayerState rideState)
+    {
+        SetAnimBool(rideState.ToString(), false);
         ResetVelocity();
         UpdateState(PlayerState.OnAir);
         SetMoveDirection(platform.GetExitDirection().x >= 0f ? Vector3.right : Vector3.left);

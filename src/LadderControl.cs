@@ -17,13 +17,9 @@ public class LadderControl : MonoBehaviour, IStopControl
 
     public void StartLadder(LadderPlatform ladder)
     {
-        if (!control.GetInteractionState() || ladder == control.GetLastPlatform())
+        if (!control.StartRide(ladder, PlayerState.OnLadder))
             return;
         this.ladder = ladder;
-        control.SetLastPlatform(ladder);
-        control.UpdateState(PlayerState.OnLadder);
-        control.SetAnimBool("OnLadder", true);
-        control.ResetVelocity();
         StartCoroutine(Climb());
     }
 
@@ -42,7 +38,7 @@ public class LadderControl : MonoBehaviour, IStopControl
     public void ExitLadder()
     {
         StopAllCoroutines();
-        control.ExitRide(ladder, "OnLadder");
+        control.ExitRide(ladder, PlayerState.OnLadder);
     }
 
     public void StopControl()

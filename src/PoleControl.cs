@@ -17,13 +17,9 @@ public class PoleControl : MonoBehaviour, IStopControl
 
     public void StartPole(PolePlatform pole)
     {
-        if (!control.GetInteractionState() || pole == control.GetLastPlatform())
+        if (!control.StartRide(pole, PlayerState.OnPole))
             return;
         this.pole = pole;
-        control.SetLastPlatform(pole);
-        control.UpdateState(PlayerState.OnPole);
-        control.SetAnimBool("OnPole", true);
-        control.ResetVelocity();
         StartCoroutine(Spin());
     }
 
@@ -45,7 +41,7 @@ public class PoleControl : MonoBehaviour, IStopControl
     public void ExitPole()
     {
         StopAllCoroutines();
-        control.ExitRide(pole, "OnPole");
+        control.ExitRide(pole, PlayerState.OnPole);
     }
 
     public void StopControl()

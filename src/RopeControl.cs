@@ -19,13 +19,9 @@ public class RopeControl : MonoBehaviour, IStopControl
     public void StartRope(Transform ropeTop)
     {
         Rope rope = ropeTop.parent.GetComponent<Rope>();
-        if (!control.GetInteractionState() || rope == control.GetLastPlatform())
+        if (!control.StartRide(rope, PlayerState.OnRope))
             return;
         this.rope = rope;
-        control.SetLastPlatform(rope);
-        control.UpdateState(PlayerState.OnRope);
-        control.SetAnimBool("OnRope", true);
-        control.ResetVelocity();
         StartCoroutine(SwingOnRope(ropeTop));
     }
 
@@ -46,7 +42,7 @@ public class RopeControl : MonoBehaviour, IStopControl
     public void ExitRope()
     {
         StopAllCoroutines();
-        control.ExitRide(rope, "OnRope");
+        control.ExitRide(rope, PlayerState.OnRope);
     }
 
     public void StopControl()

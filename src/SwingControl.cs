@@ -17,13 +17,9 @@ public class SwingControl : MonoBehaviour, IStopControl
 
     public void StartSwing(Swing swing)
     {
-        if (!control.GetInteractionState() || swing == control.GetLastPlatform())
+        if (!control.StartRide(swing, PlayerState.OnSwing))
             return;
         this.swing = swing;
-        control.SetLastPlatform(swing);
-        control.UpdateState(PlayerState.OnSwing);
-        control.SetAnimBool("OnSwing", true);
-        control.ResetVelocity();
         StartCoroutine(Ride());
     }
 
@@ -40,7 +36,7 @@ public class SwingControl : MonoBehaviour, IStopControl
     public void ExitSwing()
     {
         StopAllCoroutines();
-        control.ExitRide(swing, "OnSwing");
+        control.ExitRide(swing, PlayerState.OnSwing);
     }
 
     public void StopControl()
