@@ -80,8 +80,8 @@ public class Controller : MonoBehaviour
                 SimulateJump();
                 break;
             case PlayerState.OnAir:
-                if (!doubleJump) return;
-                doubleJump = false;
+                if (doubleJump) return;
+                doubleJump = true;
                 SimulateSecondJump();
                 break;
             case PlayerState.OnZipline: GetComponent<ZiplineControl>().JumpOnZipline(); return;
@@ -305,7 +305,11 @@ public class Controller : MonoBehaviour
     {
     }
 
-    public void OnLapFinished(LevelFinish finish) => GameManager.Instance.LapFinished(this);
+    public void OnLapFinished(LevelFinish finish)
+    {
+        collisionCheck.ResetColliders();
+        GameManager.Instance.LapFinished(this);
+    }
     public bool IsPlayerAlive() => alive;
 
     public void StartRace() => isGamePlaying = true;
@@ -350,6 +354,10 @@ public class Controller : MonoBehaviour
         character.UpdateRank(rank);
         character.SetRankState(true);
         character.SetCrownState(rank == 1);
+        if (!isAIPlayer)
+        {
+            character.GetAnim().Play("Dance" + StoreManager.Instance.AnimationInUse());
+        }
     }
 
     public void Eliminate()

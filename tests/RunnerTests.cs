@@ -40,12 +40,11 @@ public class RunnerTests
     }
 
     [Fact]
-    public void RunsByItselfAndJumpsAgainInTheAirOnlyAfterAWallTouch()
+    public void RunsByItselfAndJumpsOnceMoreInTheAirOnlyAfterAGroundJump()
     {
         var p = Runner();
         var rb = p.GetRigidbody();
         Box(new Vector3(5012f, 10f, 0f), new Vector3(1f, 20f, 10f));
-        Box(new Vector3(4988f, 10f, 0f), new Vector3(1f, 20f, 10f));
         p.StartRace();
         Host.Run(1f);
         Near(9.5f, rb.velocity.x);
@@ -56,22 +55,17 @@ public class RunnerTests
         Assert.Equal(Vector3.left, p.GetMoveDirection());
         Host.Run(0.3f);
         Assert.Equal(PlayerState.OnAir, p.GetState());
-        TapFrame();
-        Near(12f, rb.velocity.y);
-        Host.Run(0.1f);
         float vy = rb.velocity.y;
         TapFrame();
         Assert.True(rb.velocity.y < vy);
 
         RunUntil(() => p.GetState() == PlayerState.OnGround);
-        RunUntil(() => p.transform.position.x < 4993f);
         Near(-9.5f, rb.velocity.x);
         TapFrame();
-        RunUntil(() => p.GetState() == PlayerState.ClimbingDown);
-        RunUntil(() => p.GetState() == PlayerState.OnGround);
-        Assert.Equal(Vector3.right, p.GetMoveDirection());
-        TapFrame();
         Host.Run(0.3f);
+        TapFrame();
+        Near(12f, rb.velocity.y);
+        Host.Run(0.1f);
         vy = rb.velocity.y;
         TapFrame();
         Assert.True(rb.velocity.y < vy);
@@ -145,9 +139,12 @@ public class RunnerTests
     }
 
     [Fact]
-    public void BreakForceIsAddedOncePerContactUntilResetColliders()
+    public void BreakForceIsAddedOncePerContactEachLap()
     {
         var p = Runner();
+        GameManager.Instance.Play(GameManager.GameMode.FixedLap, true);
+        p.isGamePlaying = false;
+        p.transform.position = new Vector3(5000f, 1f, 0f);
         var check = p.GetComponent<CollisionCheck>();
         var rb = p.GetRigidbody();
         Box(p.transform.position, Vector3.one, true);
