@@ -68,9 +68,21 @@ public static class Program
     public static string Runner()
     {
         var p = Scene.Player;
+        var character = p.GetComponentInChildren<CharacterBase>();
+        var anim = p.GetCurrentAnim();
+        var bools = new[] { "isJumped", "OnWall" }.Concat(Enum.GetNames(typeof(PlayerState))).Where(anim.GetBool).Append(anim.CurrentState).Where(b => b != null);
+        var fx = new[] { "StepFx", "SlideFx" }.Where(n => Shown(character, n));
+        var rank = character.GetComponentInChildren<TextMeshPro>();
+        var marks = new[] { rank != null ? "rank " + rank.text : null, Shown(character, "Crown") ? "crown" : null, Shown(character, "Skull") ? "skull" : null }.Where(m => m != null).ToList();
         return $"runner at {p.transform.position} state {p.GetState()} direction {p.GetMoveDirection()} " +
-               $"speed x{p.GetSpeedMultiplier():F2} playing {p.isGamePlaying}; gold {GameManager.Instance.GoldCount}";
+               $"speed x{p.GetSpeedMultiplier():F2} playing {p.isGamePlaying}; gold {GameManager.Instance.GoldCount}; " +
+               $"camera {Scene.MainCamera.transform.position}; season {SeasonManager.CurrentSeason}; " +
+               $"AI {string.Join(" ", Scene.AiMaterials.Select(m => m.mainTexture?.name ?? "none"))}; " +
+               $"character {character.id} {character.GetComponentInChildren<SkinnedMeshRenderer>().material?.mainTexture?.name ?? "none"} " +
+               $"anim {string.Join(" ", bools)} fx {string.Join(" ", fx)} marks {(marks.Count > 0 ? string.Join(" ", marks) : "none")}";
     }
+
+    static bool Shown(CharacterBase character, string part) => character.transform.Find(part).gameObject.activeSelf;
 
     static bool Visible(GameObject g)
     {

@@ -98,7 +98,7 @@ public static partial class Scene
     }
 
     // Runs the PhysicsSimulation method on the level's objects and returns the path it recorded
-    // (snap and reset: the player's position); null for an unknown kind.
+    // (snap and reset: the player's position); null for an unknown kind or one whose object the active level lacks.
     public static List<Vector3> PreviewPath(string kind)
     {
         switch (kind)
@@ -113,19 +113,19 @@ public static partial class Scene
                 break;
             case "trampoline":
                 var trampoline = Object.FindObjectOfType<Trampoline>();
-                return Simulation.TrampolineSimulation(Top(trampoline), trampoline);
+                return trampoline == null ? null : Simulation.TrampolineSimulation(Top(trampoline), trampoline);
             case "slider":
                 var slider = Object.FindObjectOfType<SlidePlatform>();
-                return Simulation.SliderSimulation(Top(slider), slider);
+                return slider == null ? null : Simulation.SliderSimulation(Top(slider), slider);
             case "rope":
                 var rope = Object.FindObjectOfType<Rope>();
-                return Simulation.RopeSimulation(rope.transform.position, rope);
+                return rope == null ? null : Simulation.RopeSimulation(rope.transform.position, rope);
             case "pole":
                 var pole = Object.FindObjectOfType<PolePlatform>();
-                return Simulation.PoleSimulation(pole.transform.position, pole);
+                return pole == null ? null : Simulation.PoleSimulation(pole.transform.position, pole);
             case "swing":
                 var swing = Object.FindObjectOfType<Swing>();
-                return Simulation.SwingSimulation(swing.transform.position, swing);
+                return swing == null ? null : Simulation.SwingSimulation(swing.transform.position, swing);
             case "snap": Simulation.SnapGround(); return new List<Vector3> { Player.transform.position };
             case "reset": Simulation.ResetPlayer(); return new List<Vector3> { Player.transform.position };
             default: return null;

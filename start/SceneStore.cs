@@ -7,6 +7,7 @@ using UnityEngine.UI;
 public static partial class Scene
 {
     public static List<Texture> ShirtTextures;
+    static Button StoreBack;
 
     // The store screen: three tabs of items (id 0 default and free), buy, free-coin and back buttons,
     // and the preview model.
@@ -56,11 +57,7 @@ public static partial class Scene
         store.buyButton = StoreUi<Button>("Buy", store.transform);
         store.buyButtonPriceText = StoreUi<TextMeshProUGUI>("BuyPrice", store.buyButton.transform);
         store.coinRewardButton = StoreUi<Button>("FreeCoins", store.transform);
-        StoreUi<Button>("StoreBack", store.transform).onClick.AddListener(() =>
-        {
-            store.gameObject.SetActive(false);
-            UiManagerNew.Instance.ShowPanel(UiManagerNew.UiPanelType.MainMenu);
-        });
+        StoreBack = StoreUi<Button>("StoreBack", store.transform);
 
         var model = new GameObject("StoreModel").AddComponent<StoreModelScript>();
         var characters = new List<Animator>();

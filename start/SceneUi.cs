@@ -53,6 +53,7 @@ public static partial class Scene
         menu.playLastManButton = UiPart<Button>("PlayLastMan", menu.transform);
         menu.worldRecordButton = UiPart<Button>("WorldRecord", menu.transform);
         menu.storeButton = UiPart<Button>("Store", menu.transform);
+        menu.storeBackButton = StoreBack;
         menu.rateButton = UiPart<Button>("Rate", menu.transform);
         menu.noAdsButton = UiPart<Button>("NoAds", menu.transform);
         ui.noAdsPopup = UiPart<Image>("NoAdsPopup", canvas).gameObject;

@@ -6,7 +6,7 @@ namespace Dreamteck.Splines
 {
     public class Spline
     {
-        public enum Direction { Forward = 1, Backward = -1 }
+        public enum Direction { Forward = 1 }
     }
 
     public struct SplinePoint

@@ -155,7 +155,7 @@ public class RunnerTests
         check.UpdatePlayerState();
         check.UpdatePlayerState();
         Near(-10f, rb.velocity.x, 0.01f);
-        check.ResetColliders();
+        p.OnLapFinished(null);
         check.UpdatePlayerState();
         Near(-20f, rb.velocity.x, 0.01f);
     }
@@ -186,6 +186,8 @@ public class RunnerTests
         Assert.Equal(start, Scene.PreviewPath("snap").Single());
         Assert.Equal(start, Scene.PreviewPath("reset").Single());
         Assert.StartsWith("reset: 1 points", Scene.Preview("reset"));
+        Scene.MainLevel.gameObject.SetActive(false);
+        Assert.StartsWith("kinds:", Scene.Preview("rope"));
     }
 
     [Fact]
@@ -270,6 +272,7 @@ public class RunnerTests
         Assert.False(p.isGamePlaying);
         Assert.True(shown.transform.Find("Crown").gameObject.activeSelf);
         Assert.Equal("1", shown.GetComponentInChildren<TMPro.TextMeshPro>().text);
+        Assert.EndsWith("; character 0 Shirt0 anim isJumped OnWall Dance0 fx SlideFx marks rank 1 crown", Program.Runner());
 
         var ai = Scene.Ais[0];
         ai.ResetRunner(new Vector3(5010f, 1f, 0f));

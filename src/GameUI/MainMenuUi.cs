@@ -16,6 +16,7 @@ namespace GameUI
         public Button playLastManButton;
         public Button worldRecordButton;
         public Button storeButton;
+        public Button storeBackButton;
         public Button rateButton;
         [SerializeField] private string defaultUserName = "You";
 
@@ -29,6 +30,11 @@ namespace GameUI
                 StoreManager.Instance.gameObject.SetActive(true);
                 StoreManager.Instance.SelectTab(0);
                 UiManagerNew.Instance.ShowPanel(UiManagerNew.UiPanelType.Empty);
+            });
+            storeBackButton.onClick.AddListener(() =>
+            {
+                StoreManager.Instance.gameObject.SetActive(false);
+                UiManagerNew.Instance.ShowPanel(UiManagerNew.UiPanelType.MainMenu);
             });
             rateButton.onClick.AddListener(UiManagerNew.Instance.GoToStorePage);
             // No purchase is sold here: the button only tells so.

@@ -40,7 +40,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
         public Vector3 center;
         internal virtual Vector3 Size => Vector3.one;
         public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
@@ -80,7 +79,7 @@ namespace UnityEngine
         public static bool autoSimulation = true;
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> Live() => Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
+        static List<Collider> Live() => Object.FindObjectsOfType<Collider>().ToList();
         static float Get(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
         static Vector3 Axis(int i) => i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward;
         static bool Moving(Collider c) => c.attachedRigidbody && !c.attachedRigidbody.isKinematic;
@@ -93,7 +92,7 @@ namespace UnityEngine
             foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(b => !b.isKinematic))
             {
                 if (body.useGravity) body.velocity += gravity * step;
-                var own = body.GetComponents<Collider>().Where(c => c.enabled && !c.isTrigger).ToList();
+                var own = body.GetComponents<Collider>().Where(c => !c.isTrigger).ToList();
                 foreach (int i in new[] { 1, 0, 2 })
                 {
                     float v = Get(body.velocity, i);
@@ -139,9 +138,6 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -5) =>
             BoxCast(origin, Vector3.zero, direction, out hitInfo, Quaternion.identity, maxDistance, layerMask);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = -5) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
 
         /// <summary>Sweeps an axis-aligned box (orientation ignored); colliders it starts inside and triggers are not hit.</summary>
         public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo,

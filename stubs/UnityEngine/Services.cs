@@ -21,13 +21,11 @@ namespace UnityEngine
         public static void InitState(int seed) => rng = new System.Random(seed);
         public static int Range(int min, int max) => max > min ? min + rng.Next(max - min) : min;
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        public static float value => (float)rng.NextDouble();
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
@@ -41,7 +39,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() => values.Clear();
     }
 
@@ -97,7 +94,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5;
-        public static Camera main => Object.FindObjectOfType<Camera>();
     }
 
     public class CanvasGroup : Behaviour
@@ -109,13 +105,11 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public Texture() { }
         public Texture(string name) { this.name = name; }
     }
 
     public class Sprite : Object
     {
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
 
@@ -125,13 +119,11 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Material() { }
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
     }
 
     public class Renderer : Component
     {
         public Material material { get; set; }
-        public bool enabled { get; set; } = true;
     }
 
     public class SkinnedMeshRenderer : Renderer { }
@@ -142,7 +134,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string CurrentState { get; private set; }
         public float NormalizedTime { get; private set; }
-        public float speed { get; set; } = 1;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0)
         {

@@ -21,13 +21,11 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData { }
+    public class PointerEventData { }
 }
 
 namespace UnityEngine.SceneManagement
