@@ -45,9 +45,8 @@ public class BonusLoadingUi : MonoBehaviour {
         float time = loadingTime;
         while (true) {
             time -= Time.deltaTime;
-            // Lerp clamps t to 1, so the bar reaches full width once at least one second has
-            // passed and holds that width until the two seconds end.
-            loadingBar.sizeDelta = new Vector2(Mathf.Lerp(0, fullWidth, loadingTime - time), height);
+            // The bar fills over loadingTime; Lerp clamps t to 1 at the end.
+            loadingBar.sizeDelta = new Vector2(Mathf.Lerp(0, fullWidth, (loadingTime - time) / loadingTime), height);
             if (time <= 0) {
                 break;
             }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -11,10 +10,6 @@ public class SeasonManager : MonoBehaviour
     public static SeasonManager Instance { get; private set; }
 
     public static int CurrentSeason => Values.GameCount / Instance.gamesPerSeason + 1;
-
-#pragma warning disable CS0067 // declared for UiManagerNew, which only unsubscribes
-    public event Action<GameManager.GameMode, int> OnGameFinishProcessed;
-#pragma warning restore CS0067
 
     private void Awake()
     {

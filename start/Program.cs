@@ -95,7 +95,7 @@ public static class Program
         return true;
     }
 
-    /// <summary>The panels shown, then the texts and buttons visible on them.</summary>
+    /// <summary>The panels shown, then the texts, bars (their width) and buttons visible on them.</summary>
     public static string Screen()
     {
         var shown = Host.Objects.Where(g => Visible(g) && g.transform is RectTransform).ToList();
@@ -109,6 +109,7 @@ public static class Program
             if (text != null && text.text != "") lines.Add($"  text {g.name}: {text.text}");
             var image = g.GetComponent<Image>();
             if (image != null && image.sprite != null) lines.Add($"  image {g.name}: {image.sprite.name}");
+            if (g.name.EndsWith("Bar")) lines.Add($"  bar {g.name}: {((RectTransform)g.transform).sizeDelta.x:0}");
             var button = g.GetComponent<Button>();
             if (button != null) lines.Add($"  button {g.name}" + (button.interactable ? "" : " (disabled)"));
             else if (g.GetComponent<IPointerClickHandler>() != null) lines.Add($"  item {g.name}");

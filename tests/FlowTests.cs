@@ -159,6 +159,15 @@ public class FlowTests
     }
 
     [Fact]
+    public void ADestroyedUiManagerNoLongerTakesTheFinish()
+    {
+        var ui = Race("PlayClassic");
+        Object.Destroy(ui.gameObject);
+        Cross(Scene.Player, Scene.Player, Scene.Player);
+        Assert.Equal(0, Values.GameCount);
+    }
+
+    [Fact]
     public void LastManStandingEliminatesTheLastOverTheLineEachLap()
     {
         var ui = Race("PlayLastMan");

@@ -76,7 +76,7 @@ namespace GameUI
         {
             GameManager.GameStartedEvent -= OnGameStarted;
             GameManager.StartSearchingEvent -= OnStartSearching;
-            SeasonManager.Instance.OnGameFinishProcessed -= OnGameFinished;
+            GameManager.GameFinishedEvent -= OnGameFinished;
         }
         
         private void OnGameStarted(Level level)
