@@ -94,13 +94,12 @@ public class AiSkinManager : MonoBehaviour {
     }
 
     private bool CheckItemInList(List<Texture> list, Texture newTexture) {
-        bool result = false;
         foreach (Texture item in list) {
             if (item == newTexture) {
                 return true;
             }
         }
-        return result;
+        return false;
     }
 
     private Texture GetRandomSkin() {
@@ -121,13 +120,13 @@ public class AiSkinManager : MonoBehaviour {
         if (seasonNumber < 3) {
             return 0;
         } else if (seasonNumber < 4) {
-            return 0 + 10;
+            return 10;
         } else if (seasonNumber < 5) {
-            return 0 + 15;
+            return 15;
         } else if (seasonNumber < 6) {
-            return 0 + 20;
+            return 20;
         } else {
-            return 0 + 25;
+            return 25;
         }
     }
 

@@ -53,8 +53,8 @@ public class Values
     public static bool OldUserCompletedMapIDsOperationFinished
     {
         // Any stored value other than 1 reads as false.
-        get { return PlayerPrefs.GetInt("OldUserCompletedMapIDsOperationFinished", 0) == 1 ? true : false; }
-        set { PlayerPrefs.SetInt("OldUserCompletedMapIDsOperationFinished", value == true ? 1 : 0); }
+        get { return PlayerPrefs.GetInt("OldUserCompletedMapIDsOperationFinished", 0) == 1; }
+        set { PlayerPrefs.SetInt("OldUserCompletedMapIDsOperationFinished", value ? 1 : 0); }
     } //Eski localli oyunculara credit vermek için.
 
     public static bool NoAds

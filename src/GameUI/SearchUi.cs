@@ -54,9 +54,7 @@ namespace GameUI
             // The authored width is read before the bar is collapsed to zero, so this must run
             // before anything else resizes the bar.
             _loadingBarFullLength = originalSize.x;
-            var combine = new Vector2(0, originalSize.y);
-            rect.sizeDelta = combine;
-            originalSize = combine;
+            rect.sizeDelta = new Vector2(0, originalSize.y);
         }
 
         private void Start()
